@@ -1,0 +1,120 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+
+using Android.Content;
+using Android.Widget;
+
+using MyPath.Class;
+
+using Newtonsoft.Json;
+using Xamarin.Essentials;
+
+namespace MyPath.Activities.Widget
+{
+    /// <summary>
+    /// Supplies the widget's list rows: one row per saved goal file whose goal is not complete,
+    /// built from the files in the app data directory.
+    /// </summary>
+    public class ListProvider : Java.Lang.Object, RemoteViewsService.IRemoteViewsFactory
+    {
+        Context                         myContext = null;
+        int                             widgetId;
+        List<PathValuesClass>           pathValues;
+
+        public ListProvider(Context context, Intent intent)
+        {
+            widgetId = intent.GetIntExtra("appWidgetId", 0);
+            pathValues = new List<PathValuesClass>();
+
+            // Loads the list before myContext is assigned, so OnDataSetChanged must not use
+            // myContext.
+            OnDataSetChanged();
+            myContext = context;
+        }
+
+        public int Count {  get { return pathValues.Count; } }
+
+        public bool HasStableIds {  get { return true; }}
+
+        public RemoteViews LoadingView {  get { return null; } }
+
+        public int ViewTypeCount {  get {  return 1; } }
+
+        /// <summary>
+        /// Ids are row positions; HasStableIds claims stability even though a reload can shift
+        /// goals to other positions.
+        /// </summary>
+        public long GetItemId(int position) { return position; }
+
+        public RemoteViews GetViewAt(int position)
+        {
+            RemoteViews view = new RemoteViews(myContext.PackageName, Resource.Layout.widget_item);
+            Intent fillInIntent = new Intent();
+
+            // The fill-in intent carries the goal id and widget id so one pending template on the
+            // list can open the tapped goal.
+            fillInIntent.PutExtra("ID", pathValues[position].pathid);
+            fillInIntent.PutExtra("appWidgetId", widgetId);
+            view.SetOnClickFillInIntent(Resource.Id.item_layout, fillInIntent);
+
+            view.SetTextViewText(Resource.Id.venue_name, pathValues[position].path_name);
+            view.SetTextViewText(Resource.Id.relative_time, $"Last update : " + pathValues[position].last_change);
+
+            int complished = 0, conu = 0, conp = 0;
+            // A goal with no tasks shows 0% instead of dividing by zero.
+            if (pathValues[position].tasks.Count() > 0)
+            {
+                complished = pathValues[position].tasks.Count();
+                conu = pathValues[position].tasks.FindAll(item => item.task_status).Count();
+                // Integer percentage rounded down, e.g. 2 of 3 tasks done gives 200 / 3 = 66.
+                conp = conu * 100 / complished;
+            }
+            view.SetProgressBar(Resource.Id.percentBar, 100, conp, false);
+            view.SetTextViewText(Resource.Id.textpercent, $"{conp}%");
+            return view;
+        }
+
+        public void OnCreate() { }
+        
+        public void OnDataSetChanged()
+        {
+            DirectoryInfo directory = new DirectoryInfo(Path.Combine(FileSystem.AppDataDirectory));
+            FileInfo[] files = directory.GetFiles();
+            pathValues.Clear();
+
+            List<PathValuesClass> pathvalues = new List<PathValuesClass>();
+
+            // With one file or none, nothing is read and the widget shows an empty list.
+            if (files.Count() > 1)
+            {
+                foreach (FileInfo item in files)
+                {
+                    // Skips files that do not hold a goal; every other file must deserialize as
+                    // PathValuesClass.
+                    if (item.Name == "personalinfo.slvz" ||
+                        item.Name.Contains("note") ||
+                        item.Name.Contains("Day_"))
+                        continue;
+
+                    using (StreamReader read = new StreamReader(item.FullName))
+                    {
+                        string data = read.ReadToEnd();
+
+                        pathvalues.Add(JsonConvert.DeserializeObject<PathValuesClass>(data));
+                        read.Close();
+                    }
+                }
+            }
+
+            foreach (PathValuesClass item in pathvalues)
+            {
+                if (!item.complete)
+                    pathValues.Add(item);
+            }
+        }
+
+        public void OnDestroy() { }
+    }
+}
