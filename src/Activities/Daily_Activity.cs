@@ -52,7 +52,7 @@ namespace MyPath.Activities
                 int[] appWidgetIds = appWidgetManager.GetAppWidgetIds(new ComponentName(this, Java.Lang.Class.FromType(typeof(Path_Widget))));
                 foreach (int appWidgetId in appWidgetIds)
                 {
-                    appWidgetManager.NotifyAppWidgetViewDataChanged(appWidgetId, Resource.Id.widget_listview);
+                    appWidgetManager.NotifyAppWidgetViewDataChanged(appWidgetId, Resource.Id.listView2);
                 }
             }
             catch{ }
@@ -62,7 +62,7 @@ namespace MyPath.Activities
                 int[] appWidgetIds = appWidgetManager.GetAppWidgetIds(new ComponentName(this, Java.Lang.Class.FromType(typeof(Daily_Widget))));
                 foreach (int appWidgetId in appWidgetIds)
                 {
-                    appWidgetManager.NotifyAppWidgetViewDataChanged(appWidgetId, Resource.Id.widget_daily_listview);
+                    appWidgetManager.NotifyAppWidgetViewDataChanged(appWidgetId, Resource.Id.listView1);
                 }
             }
             catch { }
@@ -80,7 +80,7 @@ namespace MyPath.Activities
 
             Action refresh = RefreshList;
             dailyControl = new AddDailytask_ViewControl(FindViewById<LinearLayout>(Resource.Id.dailyViewControl), refresh);
-            loadDailyList = new LoadDailyList_ViewControl(FindViewById<LinearLayout>(Resource.Id.dailyloadlist), GoToEdit);
+            loadDailyList = new DailyCalender_List_ViewControl(FindViewById<RelativeLayout>(Resource.Id.dailyloadlist), this, 0, GoToEdit);
             FindViewById<RelativeLayout>(Resource.Id.activeAdDailyTaskContainer).Click += delegate{ dailyControl.ShowAddTask(); };
             // Clearing timer ends the TheTimer loop after its current sleep, so the closed
             // activity stops refreshing its views.
@@ -112,7 +112,7 @@ namespace MyPath.Activities
         }
         void RefreshList()
         {
-            loadDailyList.LoadList();
+            loadDailyList.LoadList(DateTime.Now.ToString("yyyy"), DateTime.Now.ToString("MM"), DateTime.Now.ToString("dd"));
         }
 
         bool timer = true;
@@ -155,7 +155,7 @@ namespace MyPath.Activities
             return "";
         }
         Daily.AddDailytask_ViewControl dailyControl;
-        Daily.LoadDailyList_ViewControl loadDailyList;
+        DailyCalender_List_ViewControl loadDailyList;
         Task_ControlView task_ControlView;
         void GoToEdit(string data)
         {

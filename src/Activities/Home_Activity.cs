@@ -81,7 +81,7 @@ namespace MyPath.Activities
                 int[] ids = rotine_Widget_Manager.GetAppWidgetIds(new ComponentName(this, Java.Lang.Class.FromType(typeof(Path_Widget))));
                 foreach (int item in ids)
                 {
-                    rotine_Widget_Manager.NotifyAppWidgetViewDataChanged(item, Resource.Id.widgetPathLV);
+                    rotine_Widget_Manager.NotifyAppWidgetViewDataChanged(item, Resource.Id.listView2);
                 }
             }
             catch { }
@@ -92,7 +92,7 @@ namespace MyPath.Activities
                 int[] ids = rotine_Widget_Manager.GetAppWidgetIds(new ComponentName(this, Java.Lang.Class.FromType(typeof(Daily_Widget))));
                 foreach (int item in ids)
                 {
-                    rotine_Widget_Manager.NotifyAppWidgetViewDataChanged(item, Resource.Id.widgetRoutineLV);
+                    rotine_Widget_Manager.NotifyAppWidgetViewDataChanged(item, Resource.Id.listView1);
                 }
             }
             catch { }

@@ -10,11 +10,9 @@ using Xamarin.Essentials;
 using Android.Content.PM;
 using Android.Animation;
 using Android.Content;
-using MyPath.Dialog;
 using System.Linq;
 using Nancy.Json;
 using Android.Views.InputMethods;
-using MyPath.Adapter;
 
 namespace MyPath.Activities
 {

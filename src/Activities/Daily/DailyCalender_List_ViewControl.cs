@@ -8,7 +8,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Android.OS;
-using Java.Util;
 using MyPath.Activities;
 using MyPath.Class;
 using System.Security.Cryptography;
