@@ -40,7 +40,7 @@ namespace MyPath
             await task;
 
             //Starting Relevant Activity
-            if (File.Exists(Path.Combine(FileSystem.AppDataDirectory, "personalinfo.slvz")))
+            if (File.Exists(Path.Combine(FileSystem.AppDataDirectory, "personalinfo.fentefen")))
             {
                 StartActivity(new Intent(this, typeof(Home_Activity)));
             }

@@ -149,7 +149,7 @@ namespace MyPath.Activities
             string jsonString = new JavaScriptSerializer().Serialize(info);
             // WriteAllText replaces any existing profile file completely rather than merging. The
             // file name must match wherever the profile is read back.
-            File.WriteAllText(Path.Combine(FileSystem.AppDataDirectory, "personalinfo.slvz"), jsonString);
+            File.WriteAllText(Path.Combine(FileSystem.AppDataDirectory, "personalinfo.fentefen"), jsonString);
 
             // Finish removes this screen from the back stack, so Back from Home does not return to
             // sign-up.

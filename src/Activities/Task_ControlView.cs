@@ -87,7 +87,7 @@ namespace MyPath.Activities
                     if (limain.FindViewById<EditText>(Resource.Id.controls_Title_EditText).Text.Length > 0 && limain.FindViewById<EditText>(Resource.Id.controls_Title_EditText).Text != pTask.task_name)
                         pTask.task_name = limain.FindViewById<EditText>(Resource.Id.controls_Title_EditText).Text;
                     pathValues.tasks.Find(item => item.task_id == pTask.task_id).task_name = pTask.task_name;
-                    File.WriteAllText(System.IO.Path.Combine(FileSystem.AppDataDirectory, pathValues.pathid + ".slvz"), new JavaScriptSerializer().Serialize(pathValues));
+                    File.WriteAllText(System.IO.Path.Combine(FileSystem.AppDataDirectory, pathValues.pathid + ".fentefen"), new JavaScriptSerializer().Serialize(pathValues));
                     refresh.Invoke();
                 }
                 limain.Visibility = ViewStates.Gone;
@@ -100,7 +100,7 @@ namespace MyPath.Activities
         /// the reader throws.
         /// </summary>
         public void CreatePathTask(string pathId) {
-            using (StreamReader reader = new StreamReader(System.IO.Path.Combine(FileSystem.AppDataDirectory, pathId + ".slvz"))) {
+            using (StreamReader reader = new StreamReader(System.IO.Path.Combine(FileSystem.AppDataDirectory, pathId + ".fentefen"))) {
                 pathValues = JsonConvert.DeserializeObject<PathValuesClass>(reader.ReadToEnd());
                 reader.Close();
             }
@@ -208,7 +208,7 @@ namespace MyPath.Activities
         /// Find.
         /// </summary>
         public void LoadEditPathTask(int taskId, string pathId) {
-            using (StreamReader reader = new StreamReader(System.IO.Path.Combine(FileSystem.AppDataDirectory, pathId + ".slvz"))) {
+            using (StreamReader reader = new StreamReader(System.IO.Path.Combine(FileSystem.AppDataDirectory, pathId + ".fentefen"))) {
                 pathValues = JsonConvert.DeserializeObject<PathValuesClass>(reader.ReadToEnd());
                 reader.Close();
             }
@@ -472,7 +472,7 @@ namespace MyPath.Activities
                     });
                 }
                 // All new tasks are written in one save, after the loop ends.
-                File.WriteAllText(System.IO.Path.Combine(FileSystem.AppDataDirectory, pathValues.pathid + ".slvz"), new JavaScriptSerializer().Serialize(pathValues));
+                File.WriteAllText(System.IO.Path.Combine(FileSystem.AppDataDirectory, pathValues.pathid + ".fentefen"), new JavaScriptSerializer().Serialize(pathValues));
                 refresh.Invoke();
                 // In mode '3' with the calendar closed, this only hides the panel. No title is
                 // saved here.
@@ -547,7 +547,7 @@ namespace MyPath.Activities
                     pathValues.finishdate = DateTime.Now.ToString("yyyy/MM/dd  HH:mm"); 
                     pathValues.complete = true; 
                 }
-                File.WriteAllText(System.IO.Path.Combine(FileSystem.AppDataDirectory, pathValues.pathid + ".slvz"), new JavaScriptSerializer().Serialize(pathValues));
+                File.WriteAllText(System.IO.Path.Combine(FileSystem.AppDataDirectory, pathValues.pathid + ".fentefen"), new JavaScriptSerializer().Serialize(pathValues));
                 limain.FindViewById<RelativeLayout>(Resource.Id.controls_ConfirmDelete_RelativeLayout).Visibility = ViewStates.Gone;
                 limain.Visibility = ViewStates.Gone;
                 refresh.Invoke();
@@ -562,7 +562,7 @@ namespace MyPath.Activities
         /// Moves the daily task into the day file named by its current createDate. It is first
         /// removed from the file it was loaded from, then added to the target file. The target's
         /// name pads month and day to two digits: month 3 and day 5 give "03" and "05", as in
-        /// Day_YYYY-03-05.slvz.
+        /// Day_YYYY-03-05.fentefen.
         /// </summary>
         private async void SaveNewDailyData() {
             await Task.Run(() => { System.Threading.Thread.Sleep(0); });
@@ -579,16 +579,16 @@ namespace MyPath.Activities
             task.dailyTasks.Remove(task.dailyTasks.Find(item => item.taskId == dTask.taskId));
             File.WriteAllText(System.IO.Path.Combine(FileSystem.AppDataDirectory, Filename), new JavaScriptSerializer().Serialize(task));
             // A day with no file yet gets a new file holding only this task, with taskId 1.
-            if (!File.Exists(System.IO.Path.Combine(FileSystem.AppDataDirectory, string.Format("Day_{0}-{1}-{2}.slvz", year, Month, Day)))) {
+            if (!File.Exists(System.IO.Path.Combine(FileSystem.AppDataDirectory, string.Format("Day_{0}-{1}-{2}.fentefen", year, Month, Day)))) {
                 task.dailyTasks.Clear();
-                task.filename = string.Format("Day_{0}-{1}-{2}.slvz", year, Month, Day);
+                task.filename = string.Format("Day_{0}-{1}-{2}.fentefen", year, Month, Day);
                 dTask.taskId = 1;
                 task.dailyTasks.Add(dTask);
-                File.WriteAllText(System.IO.Path.Combine(FileSystem.AppDataDirectory, string.Format("Day_{0}-{1}-{2}.slvz", year, Month, Day)), new JavaScriptSerializer().Serialize(task));
+                File.WriteAllText(System.IO.Path.Combine(FileSystem.AppDataDirectory, string.Format("Day_{0}-{1}-{2}.fentefen", year, Month, Day)), new JavaScriptSerializer().Serialize(task));
             }
             else {
                 task.dailyTasks.Clear();
-                using (StreamReader reader = new StreamReader(System.IO.Path.Combine(FileSystem.AppDataDirectory, string.Format("Day_{0}-{1}-{2}.slvz", year, Month, Day)))) {
+                using (StreamReader reader = new StreamReader(System.IO.Path.Combine(FileSystem.AppDataDirectory, string.Format("Day_{0}-{1}-{2}.fentefen", year, Month, Day)))) {
                     task = JsonConvert.DeserializeObject<DailyTasksValueClass>(reader.ReadToEnd());
                     reader.Close();
                 }
@@ -633,7 +633,7 @@ namespace MyPath.Activities
 
             await Task.Run(() => { Thread.Sleep(0); });
 
-            File.WriteAllText(System.IO.Path.Combine(FileSystem.AppDataDirectory, pathValues.pathid + ".slvz"), new JavaScriptSerializer().Serialize(pathValues));
+            File.WriteAllText(System.IO.Path.Combine(FileSystem.AppDataDirectory, pathValues.pathid + ".fentefen"), new JavaScriptSerializer().Serialize(pathValues));
             
             refresh.Invoke();
         }

@@ -104,9 +104,9 @@ namespace MyPath.Activities.Daily
             List<TaskValueClass> tasks = new List<TaskValueClass>();
             List<DailyTask> daily_task_list = new List<DailyTask>();
             // A day with no file keeps an empty daily list, so only plan tasks are shown.
-            if (File.Exists(Path.Combine(Xamarin.Essentials.FileSystem.AppDataDirectory, $"Day_{year}-{month}-{day}.slvz")))
+            if (File.Exists(Path.Combine(Xamarin.Essentials.FileSystem.AppDataDirectory, $"Day_{year}-{month}-{day}.fentefen")))
             {
-                using (var reader = new StreamReader(Path.Combine(Xamarin.Essentials.FileSystem.AppDataDirectory, $"Day_{year}-{month}-{day}.slvz")))
+                using (var reader = new StreamReader(Path.Combine(Xamarin.Essentials.FileSystem.AppDataDirectory, $"Day_{year}-{month}-{day}.fentefen")))
                 {
                     daily = JsonConvert.DeserializeObject<DailyTasksValueClass>(reader.ReadToEnd());
                     reader.Close();
@@ -125,7 +125,7 @@ namespace MyPath.Activities.Daily
                     // Every other file in the app data folder is read as a plan, so any new file
                     // type saved there must be added to this filter or it will be parsed as a
                     // PathValuesClass.
-                    if (item.Name != "personalinfo.slvz" && !(item.Name.Contains("note")) && !(item.Name.Contains("Day_")))
+                    if (item.Name != "personalinfo.fentefen" && !(item.Name.Contains("note")) && !(item.Name.Contains("Day_")))
                     {
                         using (var reader = new StreamReader(item.FullName))
                         {
@@ -257,12 +257,12 @@ namespace MyPath.Activities.Daily
             CheckBox chb = sender as CheckBox;
             // TransitionName doubles as the row key: "D_<taskId>" for a day's own task,
             // "P_<task_id>_<path_id>" for a plan task, so "P_4_17" reads task 4 from file
-            // "17.slvz" and "D_9" reads task 9 from the day file.
+            // "17.fentefen" and "D_9" reads task 9 from the day file.
             string[] data = chb.TransitionName.Split('_');
             if(data[0] == "P")
             {
                 PathValuesClass myPathList = new PathValuesClass();
-                using (var reader = new StreamReader(Path.Combine(Xamarin.Essentials.FileSystem.AppDataDirectory, $"{data[2]}.slvz")))
+                using (var reader = new StreamReader(Path.Combine(Xamarin.Essentials.FileSystem.AppDataDirectory, $"{data[2]}.fentefen")))
                 {
                     myPathList = JsonConvert.DeserializeObject<PathValuesClass>(reader.ReadToEnd());
                     reader.Close();
@@ -289,24 +289,24 @@ namespace MyPath.Activities.Daily
 
                 // The plan is written back under its own pathid, which is expected to match the
                 // path_id carried in the row key.
-                File.WriteAllText(Path.Combine(Xamarin.Essentials.FileSystem.AppDataDirectory, $"{myPathList.pathid}.slvz"), new JavaScriptSerializer().Serialize(myPathList));
+                File.WriteAllText(Path.Combine(Xamarin.Essentials.FileSystem.AppDataDirectory, $"{myPathList.pathid}.fentefen"), new JavaScriptSerializer().Serialize(myPathList));
             }
             else if(data[0] == "D")
             {
                 // Uses the date saved by the last LoadList, so the tick is written to the day
                 // currently shown; if that day's file is missing the tick is not saved and the
                 // reload below shows the row unticked again.
-                if(File.Exists(Path.Combine(Xamarin.Essentials.FileSystem.AppDataDirectory, $"Day_{y}-{m}-{d}.slvz")))
+                if(File.Exists(Path.Combine(Xamarin.Essentials.FileSystem.AppDataDirectory, $"Day_{y}-{m}-{d}.fentefen")))
                 {
                     DailyTasksValueClass dailyTask = new DailyTasksValueClass();
-                    using (var reader = new StreamReader(Path.Combine(Xamarin.Essentials.FileSystem.AppDataDirectory, $"Day_{y}-{m}-{d}.slvz")))
+                    using (var reader = new StreamReader(Path.Combine(Xamarin.Essentials.FileSystem.AppDataDirectory, $"Day_{y}-{m}-{d}.fentefen")))
                     {
                         dailyTask = JsonConvert.DeserializeObject<DailyTasksValueClass>(reader.ReadToEnd());
                         reader.Close();
                     }
                     dailyTask.dailyTasks.Find(item => item.taskId == int.Parse(data[1])).status = chb.Checked;
                     dailyTask.dailyTasks.Find(item => item.taskId == int.Parse(data[1])).modifyDate = DateTime.Now.ToString("yyyy/MM/dd HH:mm");
-                    File.WriteAllText(Path.Combine(Xamarin.Essentials.FileSystem.AppDataDirectory, $"Day_{y}-{m}-{d}.slvz"), new JavaScriptSerializer().Serialize(dailyTask));
+                    File.WriteAllText(Path.Combine(Xamarin.Essentials.FileSystem.AppDataDirectory, $"Day_{y}-{m}-{d}.fentefen"), new JavaScriptSerializer().Serialize(dailyTask));
                 }
             }
             // Rebuilding the list after every save moves a ticked row under the finished label and

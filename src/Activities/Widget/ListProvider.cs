@@ -93,7 +93,7 @@ namespace MyPath.Activities.Widget
                 {
                     // Skips files that do not hold a goal; every other file must deserialize as
                     // PathValuesClass.
-                    if (item.Name == "personalinfo.slvz" ||
+                    if (item.Name == "personalinfo.fentefen" ||
                         item.Name.Contains("note") ||
                         item.Name.Contains("Day_"))
                         continue;
