@@ -52,13 +52,12 @@ namespace MyPath.Activities
                     Toast.MakeText(this, "The entered email is incorrect", ToastLength.Short).Show();
                 else
                 {
-                    // A fresh object is written, so only the mail field is saved and anything else
-                    // read in ReadInfoFromFile is not kept in the file.
-                    PersonalInfoClass personalInfoClass = new PersonalInfoClass();
-                    personalInfoClass.mail = mail;
+                    // The profile read in ReadInfoFromFile is saved with the new mail, so the rest
+                    // of it is kept.
+                    personalInfo.mail = mail;
                     // This file's existence is what later screens check to decide setup is
                     // finished.
-                    File.WriteAllText(Path.Combine(FileSystem.AppDataDirectory, "personalinfo.fentefen"), new JavaScriptSerializer().Serialize(personalInfoClass));
+                    File.WriteAllText(Path.Combine(FileSystem.AppDataDirectory, "personalinfo.fentefen"), new JavaScriptSerializer().Serialize(personalInfo));
                     Toast.MakeText(this, "Your mail address registered", ToastLength.Short).Show();
                     StartActivity(new Intent(this, typeof(Home_Activity))); Finish();
                 }
