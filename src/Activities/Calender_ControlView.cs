@@ -93,7 +93,7 @@ namespace MyPath.Activities
             taskloading.Start();
             await taskloading;
 
-            for (var i = 1; i <= DateTime.DaysInMonth(year, month); i++)
+            for (var i = 1; i <= DateTime.DaysInMonth(year, month);)
             {
                 var linearWeek = LayoutInflater.From(_context).Inflate(Resource.Layout.CalenderView_Widget, null, false);
                 bool write = true;

@@ -364,7 +364,7 @@ namespace MyPath.Activities
                 dTask.createDate = DateTime.Now.ToString("yyyy/MM/dd");
                 limain.FindViewById<TextView>(Resource.Id.dbgFrag_Date_TextView).Text = "It's set for today";
                 SaveNewDailyData();
-                Toast.MakeText(global::Android.App.Application.Context, "Task moved to next day", ToastLength.Long).Show();
+                Toast.MakeText(global::Android.App.Application.Context, "Task set for today", ToastLength.Long).Show();
             }
             else if (mode == '2') {
                 limain.FindViewById<TextView>(Resource.Id.dbgFrag_Date_TextView).Text = "It's set for today";
@@ -521,10 +521,10 @@ namespace MyPath.Activities
             // Alpha 170 of 255 gives a partly see-through dark backdrop behind the confirmation.
             limain.FindViewById<RelativeLayout>(Resource.Id.controls_ConfirmDelete_RelativeLayout).SetBackgroundColor(Color.Argb(170, 0, 0, 0));
             limain.FindViewById<RelativeLayout>(Resource.Id.controls_DeleteTask_RelativeLayout).Visibility = ViewStates.Gone;
-            limain.FindViewById<Button>(Resource.Id.confirm_No_Button).Click -= Delete_Click;
-            limain.FindViewById<Button>(Resource.Id.confirm_No_Button).Click += Delete_Click;
-            limain.FindViewById<Button>(Resource.Id.confirm_Yes_Button).Click -= Cancel_Delete_Click;
-            limain.FindViewById<Button>(Resource.Id.confirm_Yes_Button).Click += Cancel_Delete_Click;
+            limain.FindViewById<Button>(Resource.Id.confirm_Yes_Button).Click -= Delete_Click;
+            limain.FindViewById<Button>(Resource.Id.confirm_Yes_Button).Click += Delete_Click;
+            limain.FindViewById<Button>(Resource.Id.confirm_No_Button).Click -= Cancel_Delete_Click;
+            limain.FindViewById<Button>(Resource.Id.confirm_No_Button).Click += Cancel_Delete_Click;
         }
         private void Delete_Click(object sender, EventArgs e) {
             if (mode == '1') {
