@@ -152,7 +152,7 @@ namespace Phone
             OnUi(() =>
             {
                 Activity top = Device.Top;
-                s = top?.ContentView == null ? "[home screen]\n" + Widgets(false) : "[" + top.GetType().Name + "]\n" + Print(top.ContentView);
+                s = top == null ? "[home screen]\n" + Widgets(false) : "[" + top.GetType().Name + "]\n" + (top.ContentView == null ? "" : Print(top.ContentView));
             });
             return s;
         }
