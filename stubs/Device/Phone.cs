@@ -71,7 +71,7 @@ namespace Phone
             {
                 switch (words[0])
                 {
-                    case "tap": OnTop(() => View(arg(1)).PerformClick()); break;
+                    case "tap": OnTop(() => Clickable(View(arg(1))).PerformClick()); break;
                     case "tick": OnTop(() => View<CompoundButton>(arg(1)).PerformClick()); break;
                     case "type":
                         string text = string.Join(" ", words.Skip(2));
@@ -128,6 +128,14 @@ namespace Phone
             Device.OnTop(() => { try { work(); } catch (ArgumentException e) { error = e; } finally { done.Set(); } });
             done.Wait();
             if (error != null) throw error;
+        }
+
+        /// <summary>A tap on a view that takes no clicks lands on the nearest parent that does, as on a phone.</summary>
+        static View Clickable(View v)
+        {
+            for (View p = v; p != null; p = p.Parent as View)
+                if (p.HasClickHandler || p is CompoundButton) return p;
+            return v;
         }
 
         static IEnumerable<View> Shown() => Device.Top?.ContentView?.Tree().Where(v => v.IsShown) ?? Enumerable.Empty<View>();
