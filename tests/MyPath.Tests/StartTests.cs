@@ -1,3 +1,5 @@
+using Android.App;
+using MyPath.Class;
 using Xunit;
 
 namespace MyPath.Tests
@@ -12,6 +14,14 @@ namespace MyPath.Tests
             Assert.True(splash >= 0);
             Assert.True(shown.IndexOf("[Signup_Activity]") > splash);
             Assert.Contains("btnSiradaki", Phone.Screen());
+        }
+
+        [Fact]
+        public void SavedProfileShowsSplashThenHome()
+        {
+            Save("personalinfo.fentefen", new PersonalInfoClass { name = "Mary", lastname = "Smith", mail = "mary@example.com", notifyTutorial = true });
+            Phone.Start();
+            Assert.IsType<Activities.Home_Activity>(Device.Top);
         }
     }
 }
