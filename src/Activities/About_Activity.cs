@@ -1,6 +1,8 @@
 using Android.App;
+using Android.Content;
 using Android.Content.PM;
 using Android.OS;
+using Android.Widget;
 
 namespace MyPath.Activities
 {
@@ -10,6 +12,15 @@ namespace MyPath.Activities
         protected override void OnCreate(Bundle savedInstanceState)
         {
             base.OnCreate(savedInstanceState);
+            SetContentView(Resource.Layout.activity_about);
+            FindViewById<RelativeLayout>(Resource.Id.btnback).Click += (o, s) => OnBackPressed();
+        }
+
+        /// <summary>Home finished when it opened this screen, so Back opens it again.</summary>
+        public override void OnBackPressed()
+        {
+            StartActivity(new Intent(this, typeof(Home_Activity)));
+            Finish();
         }
     }
 }
