@@ -37,6 +37,8 @@ namespace Phone
         public int QuietMs { get; set; } = 1200;
         public int MaxMs { get; set; } = 5000;
         public string DataDirectory => Device.DataDirectory;
+        /// <summary>Tests set it: a command on a view that is not on the screen throws instead of printing why.</summary>
+        public bool Strict { get; set; }
 
         public Phone(string dataDirectory)
         {
@@ -58,7 +60,7 @@ namespace Phone
             OnUi(() => Device.Application.StartActivity(new Android.Content.Intent(Device.Application, Device.Launcher)));
             Device.Looper.Settle(200, 1000);
             string first = Flush() + Screen();
-            Device.Looper.Settle(3000, MaxMs);
+            Device.Looper.Settle(MaxMs, 2 * MaxMs);
             return first + Flush() + Screen();
         }
 
@@ -106,7 +108,7 @@ namespace Phone
                     default: return "Unknown command. " + Help;
                 }
             }
-            catch (ArgumentException e) { return Flush() + e.Message + "\n"; }
+            catch (ArgumentException e) when (!Strict) { return Flush() + e.Message + "\n"; }
             Settle();
             return Flush() + Screen();
         }

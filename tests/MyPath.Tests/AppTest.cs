@@ -16,7 +16,7 @@ namespace MyPath.Tests
 
         protected AppTest()
         {
-            Phone = new Phone.Phone(Data);
+            Phone = new Phone.Phone(Data) { Strict = true };
         }
 
         public void Dispose()
