@@ -58,7 +58,7 @@ namespace MyPath.Activities
             // closed. Its result decides whether this press is used up here.
             if (calender_ControlView.CloseCalender()) {
                 { // Return to task controls
-                    limain.FindViewById<RelativeLayout>(Resource.Id.controls_DeleteTask_RelativeLayout).Visibility = ViewStates.Visible;
+                    if (mode != '3') limain.FindViewById<RelativeLayout>(Resource.Id.controls_DeleteTask_RelativeLayout).Visibility = ViewStates.Visible;
 
                     // mode is '1' for a daily task, '2' for editing a path task and '3' for
                     // creating a path task.
@@ -69,7 +69,7 @@ namespace MyPath.Activities
                     }
                 }
             }
-            else if (limain.FindViewById<RelativeLayout>(Resource.Id.controls_ConfirmDelete_RelativeLayout).Visibility == ViewStates.Visible) { limain.FindViewById<RelativeLayout>(Resource.Id.controls_ConfirmDelete_RelativeLayout).Visibility = ViewStates.Gone; }
+            else if (limain.FindViewById<RelativeLayout>(Resource.Id.controls_ConfirmDelete_RelativeLayout).Visibility == ViewStates.Visible) { Cancel_Delete_Click(null, null); }
             else if (limain.Visibility == ViewStates.Visible) {
 
                 if (mode == '1') { // Save changes to daily task data
