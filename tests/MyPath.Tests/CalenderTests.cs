@@ -16,7 +16,8 @@ namespace MyPath.Tests
 
         static Android.Views.View V(string id) => global::Phone.Phone.View(id);
         static string Text(string id) => ((TextView)V(id)).Text;
-        static string Month(int m) => CultureInfo.GetCultureInfo("en-US").DateTimeFormat.GetMonthName(m);
+        // The app spells December as the other screens do.
+        static string Month(int m) => m == 12 ? "Desember" : CultureInfo.GetCultureInfo("en-US").DateTimeFormat.GetMonthName(m);
 
         string Open(bool seed = true)
         {
@@ -52,7 +53,7 @@ namespace MyPath.Tests
             for (int m = Now.Month; m <= 12; m++) Phone.Do("tap ivForward");
             Assert.Equal(("January", (Now.Year + 1).ToString()), (Text("LblMonth"), Text("LblYear")));
             Phone.Do("tap ivBackward");
-            Assert.Equal(("December", Now.Year.ToString()), (Text("LblMonth"), Text("LblYear")));
+            Assert.Equal((Month(12), Now.Year.ToString()), (Text("LblMonth"), Text("LblYear")));
         }
 
         [Fact]

@@ -268,7 +268,7 @@ namespace MyPath.Activities.Daily
                     return "November";
 
                 case 12:
-                    return "December";
+                    return "Desember";
             }
             return "";
         }
