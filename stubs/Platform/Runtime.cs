@@ -152,6 +152,9 @@ namespace Android.App
         public static void Boot(Assembly app, string dataDirectory)
         {
             Looper?.Stop();
+            // The app sleeps on pool threads (waits of up to 150 s); enough threads keep one sleep
+            // from holding up another's wake-up.
+            ThreadPool.SetMinThreads(200, 200);
             Looper = new Looper();
             App = app;
             DataDirectory = Path.GetFullPath(dataDirectory);
