@@ -10,8 +10,6 @@ namespace MyPath.Tests
 {
     public class DailyTests : AppTest
     {
-        // Every Daily screen leaves a pool thread asleep for 150 s; later awaits must not wait for more.
-        static DailyTests() => System.Threading.ThreadPool.SetMinThreads(32, 32);
         static readonly string Today = DateTime.Now.ToString("yyyy/MM/dd"), TodayFile = DayFile(0);
         static string DayFile(int days) => "Day_" + DateTime.Now.AddDays(days).ToString("yyyy-MM-dd") + ".fentefen";
 
