@@ -67,7 +67,7 @@ namespace AndroidX.Core.App
         public class Builder : Java.Lang.Object
         {
             readonly Notification notification = new Notification();
-            public Builder(Context context, string channelId) { notification.Channel = channelId; }
+            public Builder(Context context, string channelId) { }
             public Builder SetSmallIcon(int icon) => this;
             public Builder SetColor(int argb) => this;
             public Builder SetContentTitle(string title) { notification.Title = title; return this; }

@@ -18,7 +18,6 @@ namespace Android.App
         public bool IsFinishing { get; private set; }
         public bool IsResumed { get; private set; }
         public View ContentView => content;
-        public LayoutInflater LayoutInflater => LayoutInflater.From(this);
 
         protected virtual void OnCreate(Bundle savedInstanceState) { }
         protected virtual void OnResume() { }
@@ -29,7 +28,6 @@ namespace Android.App
         internal void PerformPause() { IsResumed = false; OnPause(); }
 
         public void SetContentView(int layoutResID) => content = LayoutInflater.From(this).Inflate(layoutResID, null, false);
-        public void SetContentView(View view) => content = view;
 
         public T FindViewById<T>(int id) where T : View => content?.FindViewById<T>(id);
 
@@ -41,8 +39,6 @@ namespace Android.App
             IsFinishing = true;
             Device.Remove(this);
         }
-
-        public void RunOnUiThread(Action action) => Ui.Run(action);
 
         public virtual void OnRequestPermissionsResult(int requestCode, string[] permissions, Permission[] grantResults) { }
     }
@@ -56,7 +52,7 @@ namespace Android.App
     public abstract class Service : ContextWrapper { }
 
     [Flags]
-    public enum PendingIntentFlags { UpdateCurrent = 0x08000000, Immutable = 0x04000000 }
+    public enum PendingIntentFlags { }
 
     /// <summary>An intent to start an activity or to broadcast, sent later by the widget host.</summary>
     public class PendingIntent : Java.Lang.Object
@@ -78,13 +74,11 @@ namespace Android.App
         }
     }
 
-    public enum NotificationImportance { None = 0, Min = 1, Low = 2, Default = 3, High = 4 }
+    public enum NotificationImportance { Default = 3 }
 
     public class NotificationChannel : Java.Lang.Object
     {
-        public NotificationChannel(string id, string name, NotificationImportance importance) { Id = id; Name = name; }
-        public string Id { get; }
-        public string Name { get; }
+        public NotificationChannel(string id, string name, NotificationImportance importance) { }
     }
 
     public class NotificationManager : Java.Lang.Object
@@ -95,7 +89,6 @@ namespace Android.App
     /// <summary>A posted notification, as the phone shows it.</summary>
     public class Notification : Java.Lang.Object
     {
-        public string Channel { get; set; }
         public string Title { get; set; }
         public string Text { get; set; }
         public override string ToString() => Title + ": " + Text;

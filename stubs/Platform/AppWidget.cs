@@ -26,7 +26,6 @@ namespace Android.Widget
         public void SetImageViewResource(int viewId, int srcId) => actions.Add((root, taps, t) => root.FindViewById<ImageView>(viewId).SetImageResource(srcId));
         public void SetProgressBar(int viewId, int max, int progress, bool indeterminate) =>
             actions.Add((root, taps, t) => { var bar = root.FindViewById<ProgressBar>(viewId); bar.Max = max; bar.Progress = progress; });
-        public void SetViewVisibility(int viewId, ViewStates visibility) => actions.Add((root, taps, t) => root.FindViewById<View>(viewId).Visibility = visibility);
         public void SetOnClickPendingIntent(int viewId, PendingIntent pendingIntent) =>
             actions.Add((root, taps, t) => taps[root.FindViewById<View>(viewId)] = () => pendingIntent.Send());
         public void SetOnClickFillInIntent(int viewId, Intent fillInIntent) =>

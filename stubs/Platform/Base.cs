@@ -31,8 +31,6 @@ namespace Android.Graphics
         Color(int argb) { this.argb = argb; }
         public static Color Argb(int alpha, int red, int green, int blue) => new Color(alpha << 24 | red << 16 | green << 8 | blue);
         public static Color White => new Color(unchecked((int)0xFFFFFFFF));
-        public static Color Black => new Color(unchecked((int)0xFF000000));
-        public static Color Transparent => new Color(0);
         public static explicit operator int(Color color) => color.argb;
         public override string ToString() => "#" + argb.ToString("X8");
     }

@@ -48,10 +48,10 @@ namespace Android.Content
 
     public class ContextWrapper : Context { }
 
-    public enum IntentUriType { None = 0, Scheme = 1, AndroidAppScheme = 2 }
+    public enum IntentUriType { AndroidAppScheme = 2 }
 
     [Flags]
-    public enum ActivityFlags { NewTask = 0x10000000, ClearTop = 0x04000000 }
+    public enum ActivityFlags { NewTask = 0x10000000 }
 
     public class Intent : Java.Lang.Object
     {
@@ -63,29 +63,24 @@ namespace Android.Content
         public Intent(Context context, Type type) { Component = type; }
         public Intent(Intent other)
         {
-            Action = other.Action; Component = other.Component; Data = other.Data; Flags = other.Flags; Package = other.Package;
+            Action = other.Action; Component = other.Component; Data = other.Data;
             foreach (var e in other.extras) extras[e.Key] = e.Value;
         }
 
         public string Action { get; private set; }
         public Type Component { get; private set; }
         public Android.Net.Uri Data { get; private set; }
-        public ActivityFlags Flags { get; private set; }
-        public string Package { get; private set; }
-        public IReadOnlyDictionary<string, object> Extras => extras;
 
         public Intent SetAction(string action) { Action = action; return this; }
         public Intent SetData(Android.Net.Uri data) { Data = data; return this; }
-        public Intent SetFlags(ActivityFlags flags) { Flags = flags; return this; }
-        public Intent SetPackage(string package) { Package = package; return this; }
+        public Intent SetFlags(ActivityFlags flags) => this;
+        public Intent SetPackage(string package) => this;
         public Intent PutExtra(string name, string value) { extras[name] = value; return this; }
         public Intent PutExtra(string name, int value) { extras[name] = value; return this; }
         public Intent PutExtra(string name, int[] value) { extras[name] = value; return this; }
-        public Intent PutExtra(string name, bool value) { extras[name] = value; return this; }
         public string GetStringExtra(string name) => extras.TryGetValue(name, out object v) ? v as string : null;
         public int GetIntExtra(string name, int defaultValue) => extras.TryGetValue(name, out object v) && v is int i ? i : defaultValue;
         public int[] GetIntArrayExtra(string name) => extras.TryGetValue(name, out object v) ? v as int[] : null;
-        public bool GetBooleanExtra(string name, bool defaultValue) => extras.TryGetValue(name, out object v) && v is bool b ? b : defaultValue;
 
         /// <summary>Copies the fill-in's extras over this intent's, as a list row's tap does.</summary>
         public void FillIn(Intent other)
@@ -112,8 +107,8 @@ namespace Android.Content
 
 namespace Android.Content.PM
 {
-    public enum ScreenOrientation { Unspecified = -1, Landscape = 0, Portrait = 1 }
-    public enum Permission { Denied = -1, Granted = 0 }
+    public enum ScreenOrientation { Portrait = 1 }
+    public enum Permission { Granted = 0 }
 }
 
 namespace Android.Content.Res
@@ -132,7 +127,6 @@ namespace Android.Util
     {
         public int WidthPixels { get; set; } = 720;
         public int HeightPixels { get; set; } = 1280;
-        public float Density { get; set; } = 2f;
     }
 }
 

@@ -27,7 +27,6 @@ namespace Android.OS
             thread.Start();
         }
 
-        public static Looper MainLooper => Device.Looper;
         public bool IsCurrentThread => Thread.CurrentThread == thread;
 
         internal void Post(UiContext ctx, Action work)

@@ -18,8 +18,8 @@ namespace Xamarin.Essentials
         public static void OnRequestPermissionsResult(int requestCode, string[] permissions, Android.Content.PM.Permission[] grantResults) { }
     }
 
-    public enum BrowserLaunchMode { SystemPreferred = 0, External = 1 }
-    public enum BrowserTitleMode { Default = 0, Show = 1, Hide = 2 }
+    public enum BrowserLaunchMode { SystemPreferred = 0 }
+    public enum BrowserTitleMode { Show = 1 }
 
     public class BrowserLaunchOptions
     {

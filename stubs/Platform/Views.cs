@@ -14,7 +14,7 @@ namespace Android.Views
     public enum ViewStates { Visible = 0, Invisible = 4, Gone = 8 }
 
     [Flags]
-    public enum GravityFlags { Start = 8388611, End = 8388613, Left = 3, Right = 5 }
+    public enum GravityFlags { Start = 8388611 }
 
     public interface IViewParent { }
 
@@ -33,10 +33,8 @@ namespace Android.Views
         public float TranslationX { get; set; }
         public float TranslationY { get; set; }
         public float Rotation { get; set; }
-        public float Alpha { get; set; } = 1f;
         public string Background { get; private set; }
         public Android.OS.IBinder WindowToken => this;
-        public object Tag { get; set; }
 
         public event EventHandler Click;
 
@@ -182,7 +180,7 @@ namespace Android.Views
 namespace Android.Views.InputMethods
 {
     [Flags]
-    public enum HideSoftInputFlags { None = 0, ImplicitOnly = 1, NotAlways = 2 }
+    public enum HideSoftInputFlags { None = 0 }
 
     /// <summary>The stand-in phone has no soft keyboard to hide.</summary>
     public class InputMethodManager : Java.Lang.Object

@@ -14,7 +14,6 @@ namespace Android.Widget
     public class FrameLayout : ViewGroup { public FrameLayout(Context context) : base(context) { } }
     public class GridLayout : ViewGroup { public GridLayout(Context context) : base(context) { } }
     public class ScrollView : FrameLayout { public ScrollView(Context context) : base(context) { } }
-    public class HorizontalScrollView : FrameLayout { public HorizontalScrollView(Context context) : base(context) { } }
     /// <summary>A widget's list; the widget host fills it with the rows of its factory.</summary>
     public class ListView : ViewGroup { public ListView(Context context) : base(context) { } }
 

@@ -91,7 +91,7 @@ namespace MyPath.Tests
             Do("tap controls_DeleteTask_RelativeLayout", "tap confirm_No_Button");
             Assert.Equal(2, Path1.tasks.Count);
             shown = Do("tap controls_DeleteTask_RelativeLayout", "tap confirm_Yes_Button");
-            Assert.Equal(1, Path1.tasks.Count);
+            Assert.Single(Path1.tasks);
             Assert.DoesNotContain("\"T2\"", shown);
         }
 
