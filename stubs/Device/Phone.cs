@@ -126,9 +126,7 @@ namespace Phone
         static void OnTop(Action work)
         {
             Exception error = null;
-            var done = new System.Threading.ManualResetEventSlim();
-            Device.OnTop(() => { try { work(); } catch (ArgumentException e) { error = e; } finally { done.Set(); } });
-            done.Wait();
+            Device.OnTop(() => { try { work(); } catch (ArgumentException e) { error = e; } });
             if (error != null) throw error;
         }
 
@@ -162,23 +160,23 @@ namespace Phone
             OnUi(() =>
             {
                 Activity top = Device.Top;
-                s = top == null ? "[home screen]\n" + Widgets(false) : "[" + top.GetType().Name + "]\n" + (top.ContentView == null ? "" : Print(top.ContentView));
+                s = top == null ? "[home screen]\n" + Widgets() : "[" + top.GetType().Name + "]\n" + (top.ContentView == null ? "" : Print(top.ContentView));
             });
             return s;
         }
 
-        string Widgets(bool onUi = true)
+        /// <summary>Every widget on the home screen; runs inline when already on the UI thread.</summary>
+        string Widgets()
         {
             string s = "";
-            void show()
+            OnUi(() =>
             {
                 foreach (var (id, provider) in AppWidgetManager.Widgets)
                 {
                     View root = AppWidgetManager.Render(id, new Dictionary<View, Action>());
                     s += "widget " + id + " " + provider.Name + "\n" + (root == null ? "" : Print(root));
                 }
-            }
-            if (onUi) OnUi(show); else show();
+            });
             return s == "" ? "(no widgets)\n" : s;
         }
 

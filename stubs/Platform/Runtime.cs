@@ -192,8 +192,8 @@ namespace Android.App
         /// <summary>Turns the phone off: its UI thread runs nothing more.</summary>
         public static void Shutdown() => Looper?.Stop();
 
-        /// <summary>Runs work on the UI thread as part of the screen on top (a tap, a typed text).</summary>
-        public static void OnTop(Action work) => (Top?.Ui ?? Application.Ui).Run(work);
+        /// <summary>Runs work on the UI thread as part of the screen on top (a tap, a typed text), and waits for it.</summary>
+        public static void OnTop(Action work) => (Top?.Ui ?? Application.Ui).Send(_ => work(), null);
 
         internal static void Launch(Intent intent)
         {
