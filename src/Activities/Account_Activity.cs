@@ -22,7 +22,11 @@ namespace MyPath.Activities
 
             // Home opens this screen only once the profile file exists.
             PersonalInfoClass personalInfo;
-            using (StreamReader sr = new StreamReader(Path.Combine(FileSystem.AppDataDirectory, "personalinfo.fentefen"))) { personalInfo = JsonConvert.DeserializeObject<PersonalInfoClass>(sr.ReadToEnd()); sr.Close(); }
+            using (StreamReader sr = new StreamReader(Path.Combine(FileSystem.AppDataDirectory, "personalinfo.fentefen")))
+            {
+                personalInfo = JsonConvert.DeserializeObject<PersonalInfoClass>(sr.ReadToEnd());
+                sr.Close();
+            }
 
             ImageView avatar = FindViewById<ImageView>(Resource.Id.account_avatar);
             new SetAvatarImageInHomeLayout().SetImage(avatar, avatar, personalInfo.avatarname);

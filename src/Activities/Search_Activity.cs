@@ -12,7 +12,8 @@ using Xamarin.Essentials;
 
 namespace MyPath.Activities
 {
-    /// <summary>Home stays open under this screen, so Back (the default Finish) returns to it.</summary>
+    /// <summary>Home stays open under this screen, so Back (the default Finish) returns to it;
+    /// a path opened from here finishes both.</summary>
     [Activity(Theme = "@style/AppTheme_No_ActionBar", ScreenOrientation = ScreenOrientation.Portrait)]
     public class Search_Activity : Activity
     {
@@ -41,7 +42,11 @@ namespace MyPath.Activities
                 if (file.Name != "personalinfo.fentefen" && !file.Name.Contains("note") && !file.Name.Contains("Day_"))
                 {
                     PathValuesClass path;
-                    using (StreamReader sr = new StreamReader(file.FullName)) { path = JsonConvert.DeserializeObject<PathValuesClass>(sr.ReadToEnd()); sr.Close(); }
+                    using (StreamReader sr = new StreamReader(file.FullName))
+                    {
+                        path = JsonConvert.DeserializeObject<PathValuesClass>(sr.ReadToEnd());
+                        sr.Close();
+                    }
                     if (path.path_name.ToLower().Contains(text.ToLower()) || path.path_label.ToLower().Contains(text.ToLower()))
                     {
                         View view = LayoutInflater.From(this).Inflate(Resource.Layout.search_item, null, false);
@@ -61,7 +66,8 @@ namespace MyPath.Activities
             Intent intent = new Intent(this, typeof(Path_Activity));
             intent.PutExtra("ID", (sender as View).TransitionName);
             StartActivity(intent);
-            Finish();
+            // Path_Activity's Back starts a new Home, so the Home under this screen goes too.
+            FinishAffinity();
         }
     }
 }

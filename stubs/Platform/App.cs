@@ -2,6 +2,7 @@
 // back), the application context, services, pending intents, notifications and the manifest
 // attributes the app's classes carry.
 using System;
+using System.Linq;
 using Android.Content;
 using Android.Content.PM;
 using Android.OS;
@@ -38,6 +39,13 @@ namespace Android.App
             if (IsFinishing) return;
             IsFinishing = true;
             Device.Remove(this);
+        }
+
+        /// <summary>Finishes this activity and every one below it on the stack.</summary>
+        public void FinishAffinity()
+        {
+            foreach (Activity below in Device.Activities.TakeWhile(a => a != this).ToList()) below.Finish();
+            Finish();
         }
 
         public virtual void OnRequestPermissionsResult(int requestCode, string[] permissions, Permission[] grantResults) { }

@@ -69,6 +69,9 @@ namespace MyPath.Tests
             Phone.Do("tap search_item");
             Assert.IsType<MyPath.Activities.Path_Activity>(Device.Top);
             Assert.Equal("1", Device.Top.Intent.GetStringExtra("ID"));
+            // The Home that Search was opened over went with it.
+            Assert.StartsWith("[Home_Activity]", Phone.Do("back"));
+            Assert.StartsWith("[home screen]", Phone.Do("back"));
         }
     }
 }
