@@ -2,6 +2,7 @@ using Android.Content;
 using Android.Views;
 using Android.Widget;
 using System;
+using System.Globalization;
 using System.Threading.Tasks;
 
 namespace MyPath.Activities
@@ -37,7 +38,7 @@ namespace MyPath.Activities
             if (date.Length < 1)
             {
                 selectItem = false;
-                d = DateTime.Now.ToString("yyyy/MM/dd").Split('/');
+                d = DateTime.Now.ToString("yyyy/MM/dd", CultureInfo.InvariantCulture).Split('/');
             }
             else
             {
@@ -84,7 +85,6 @@ namespace MyPath.Activities
         {
             LblMonth.Text = MonthName();
             LblYear.Text = year.ToString();
-            liList.RemoveAllViews();
 
             Task taskloading = new Task(() =>
             {
@@ -92,6 +92,7 @@ namespace MyPath.Activities
             });
             taskloading.Start();
             await taskloading;
+            liList.RemoveAllViews();
 
             for (var i = 1; i <= DateTime.DaysInMonth(year, month);)
             {
@@ -180,7 +181,7 @@ namespace MyPath.Activities
                 case 11:
                     return "November";
                 case 12:
-                    return "Desember";
+                    return "December";
                 default:
                     return "";
             }

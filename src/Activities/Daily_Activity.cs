@@ -13,6 +13,7 @@ using MyPath.Activities.Widget;
 using MyPath.Class;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -112,17 +113,18 @@ namespace MyPath.Activities
         }
         void RefreshList()
         {
-            loadDailyList.LoadList(DateTime.Now.ToString("yyyy"), DateTime.Now.ToString("MM"), DateTime.Now.ToString("dd"));
+            loadDailyList.LoadList(DateTime.Now.ToString("yyyy", CultureInfo.InvariantCulture), DateTime.Now.ToString("MM", CultureInfo.InvariantCulture), DateTime.Now.ToString("dd", CultureInfo.InvariantCulture));
         }
 
         bool timer = true;
         /// <summary>
-        /// Loops until timer is false, updating the date title and reloading the list every 150000
-        /// ms (2.5 minutes), so the date rolls over past midnight without a restart.
+        /// Loops until timer is false or the activity is destroyed, updating the date title and
+        /// reloading the list every 150000 ms (2.5 minutes), so the date rolls over past midnight
+        /// without a restart.
         /// </summary>
         async void TheTimer()
         {
-            while (timer)
+            while (timer && !IsDestroyed)
             {
                 FindViewById<TextView>(Resource.Id.daily_data_title).Text = string.Format("{0}, {1} {2}", new DateTime(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day).DayOfWeek, MonthName(DateTime.Now.Month), DateTime.Now.Day);
 
@@ -150,7 +152,7 @@ namespace MyPath.Activities
                 case 9: return "September";
                 case 10: return "October";
                 case 11: return "November";
-                case 12: return "Desember";
+                case 12: return "December";
             }
             return "";
         }
@@ -165,7 +167,7 @@ namespace MyPath.Activities
             {
                 // Day tasks live in one file per date, for example Day_2024-03-05.fentefen for that
                 // day.
-                task_ControlView.LoadDailyTaskEditor(int.Parse(d[1]), "Day_" + DateTime.Now.ToString("yyyy-MM-dd") + ".fentefen");
+                task_ControlView.LoadDailyTaskEditor(int.Parse(d[1]), "Day_" + DateTime.Now.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture) + ".fentefen");
             }
             else if (d[0] == "P")
             {
@@ -184,10 +186,10 @@ namespace MyPath.Activities
             List<string> remindTaskList = new List<string>();
             List<TaskValueClass> remind_taskPath = new List<TaskValueClass>();
             List<DailyTask> dailyTasks = new List<DailyTask>();
-            if (File.Exists(Path.Combine(FileSystem.AppDataDirectory, "Day_" + DateTime.Now.ToString("yyyy-MM-dd") + ".fentefen")))
+            if (File.Exists(Path.Combine(FileSystem.AppDataDirectory, "Day_" + DateTime.Now.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture) + ".fentefen")))
             {
                 DailyTasksValueClass dailyTasksValueClass = new DailyTasksValueClass();
-                using (StreamReader sr = new StreamReader(Path.Combine(FileSystem.AppDataDirectory, "Day_" + DateTime.Now.ToString("yyyy-MM-dd") + ".fentefen"))) { dailyTasksValueClass = Newtonsoft.Json.JsonConvert.DeserializeObject<DailyTasksValueClass>(sr.ReadToEnd()); sr.Close(); }
+                using (StreamReader sr = new StreamReader(Path.Combine(FileSystem.AppDataDirectory, "Day_" + DateTime.Now.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture) + ".fentefen"))) { dailyTasksValueClass = Newtonsoft.Json.JsonConvert.DeserializeObject<DailyTasksValueClass>(sr.ReadToEnd()); sr.Close(); }
                 dailyTasks = dailyTasksValueClass.dailyTasks;
             }
             DirectoryInfo directoryInfo = new DirectoryInfo(Path.Combine($"{FileSystem.AppDataDirectory}"));
@@ -212,7 +214,7 @@ namespace MyPath.Activities
                     {
                         // Plan dates are stored as "yyyy/MM/dd", unlike the "yyyy-MM-dd" in day
                         // file names, so the format must match exactly.
-                        remind_taskPath.AddRange(pathValuesClass.tasks.FindAll(item => item.task_expect_to_do == DateTime.Now.ToString("yyyy/MM/dd")));
+                        remind_taskPath.AddRange(pathValuesClass.tasks.FindAll(item => item.task_expect_to_do == DateTime.Now.ToString("yyyy/MM/dd", CultureInfo.InvariantCulture)));
                     }
                 }
             }

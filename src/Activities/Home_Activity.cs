@@ -35,6 +35,8 @@ namespace MyPath.Activities
         PersonalInfoClass personalInfo;
         LinearLayout LiHomeMain;
         ObjectAnimator animator;
+        int listLoads;
+        bool progressShown;
 
         protected override void OnCreate(Bundle savedInstanceState)
         {
@@ -134,6 +136,7 @@ namespace MyPath.Activities
                     File.WriteAllText(Path.Combine(FileSystem.AppDataDirectory, "personalinfo.fentefen"), new JavaScriptSerializer().Serialize(personalInfo));
                     StartActivity(new Intent(this, typeof(Tutorial_Activity)));
                     Finish();
+                    return;
                 }
                 else
                 {
@@ -410,6 +413,9 @@ namespace MyPath.Activities
         /// </summary>
         async void LoadList()
         {
+            // A newer load (a pull while rows are still being added) takes the list over; this one
+            // stops before it next clears or adds.
+            int load = ++listLoads;
             DirectoryInfo filedir = new DirectoryInfo(Path.Combine(FileSystem.AppDataDirectory));
             FileInfo[] Files = filedir.GetFiles();
             // One file is taken to be the profile, so with one file or none the empty layout is
@@ -439,6 +445,7 @@ namespace MyPath.Activities
                 Task waitforvisibleprogress2 = new Task(() => { Java.Lang.Thread.Sleep(1); });
                 waitforvisibleprogress2.Start();
                 await waitforvisibleprogress2;
+                if (load != listLoads) return;
 
                 if (pathValues.Count() > 0)
                 {
@@ -494,6 +501,7 @@ namespace MyPath.Activities
                         Task waitforvisibleprogress1 = new Task(() => { Java.Lang.Thread.Sleep(1); });
                         waitforvisibleprogress1.Start();
                         await waitforvisibleprogress1;
+                        if (load != listLoads) return;
                     }
                 }
                 else
@@ -590,10 +598,11 @@ namespace MyPath.Activities
         {
             if (state)
             {
-                // Skipping when the panel is already visible keeps a second call from restarting
-                // the slide-in.
-                if (FindViewById<LinearLayout>(Resource.Id.linearprogress).Visibility != ViewStates.Visible)
+                // Skipping when the panel is already shown keeps a second call from restarting
+                // the slide-in; a panel still sliding out is shown again.
+                if (!progressShown)
                 {
+                    progressShown = true;
                     FindViewById<LinearLayout>(Resource.Id.linearprogress).Visibility = ViewStates.Visible;
                     animator = ObjectAnimator.OfFloat(FindViewById<RelativeLayout>(Resource.Id.LoadingProgress), "translationX", -800f);
                     animator.SetDuration(0);
@@ -605,13 +614,15 @@ namespace MyPath.Activities
             }
             else
             {
+                progressShown = false;
                 animator = ObjectAnimator.OfFloat(FindViewById<RelativeLayout>(Resource.Id.LoadingProgress), "translationX", -800f);
                 animator.SetDuration(500);
                 animator.Start();
                 Task waitforvisibleprogress1 = new Task(() => { Java.Lang.Thread.Sleep(500); });
                 waitforvisibleprogress1.Start();
                 await waitforvisibleprogress1;
-                FindViewById<LinearLayout>(Resource.Id.linearprogress).Visibility = ViewStates.Gone;
+                if (!progressShown)
+                    FindViewById<LinearLayout>(Resource.Id.linearprogress).Visibility = ViewStates.Gone;
             }
         }
     }

@@ -9,6 +9,7 @@ using Nancy.Json;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -178,10 +179,10 @@ namespace MyPath.Activities
             // Dates are compared as "yyyy/MM/dd" text, so the stored value must use the same
             // zero-padded form.
             if (dTask.status) limain.FindViewById<TextView>(Resource.Id.dbgFrag_Date_TextView).Text = "You've done it";
-            else if (DateTime.Now.ToString("yyyy/MM/dd") == dTask.createDate) limain.FindViewById<TextView>(Resource.Id.dbgFrag_Date_TextView).Text = "You have to do it today";
+            else if (DateTime.Now.ToString("yyyy/MM/dd", CultureInfo.InvariantCulture) == dTask.createDate) limain.FindViewById<TextView>(Resource.Id.dbgFrag_Date_TextView).Text = "You have to do it today";
             else limain.FindViewById<TextView>(Resource.Id.dbgFrag_Date_TextView).Text = "You have to do it on " + dTask.createDate;
 
-            if (DateTime.Now.ToString("yyyy/MM/dd") == dTask.createDate) limain.FindViewById<LinearLayout>(Resource.Id.fragdbgContent_toTodayCalendar_LinearLayout).Visibility = ViewStates.Gone;
+            if (DateTime.Now.ToString("yyyy/MM/dd", CultureInfo.InvariantCulture) == dTask.createDate) limain.FindViewById<LinearLayout>(Resource.Id.fragdbgContent_toTodayCalendar_LinearLayout).Visibility = ViewStates.Gone;
             else limain.FindViewById<LinearLayout>(Resource.Id.fragdbgContent_toTodayCalendar_LinearLayout).Visibility = ViewStates.Visible;
             limain.FindViewById<LinearLayout>(Resource.Id.fragdbgContent_toTodayCalendar_LinearLayout).Click -= SetForToday;
             limain.FindViewById<LinearLayout>(Resource.Id.fragdbgContent_toTodayCalendar_LinearLayout).Click += SetForToday;
@@ -233,7 +234,7 @@ namespace MyPath.Activities
                     limain.FindViewById<LinearLayout>(Resource.Id.fragdbgContent_daysCalenderButton_LinearLayout).Visibility = ViewStates.Gone;
                 }
                 else {
-                    if (DateTime.Now.ToString("yyyy/MM/dd") == pTask.task_expect_to_do) {
+                    if (DateTime.Now.ToString("yyyy/MM/dd", CultureInfo.InvariantCulture) == pTask.task_expect_to_do) {
                         limain.FindViewById<LinearLayout>(Resource.Id.fragdbgContent_toTodayCalendar_LinearLayout).Visibility = ViewStates.Gone;
                         limain.FindViewById<LinearLayout>(Resource.Id.fragdbgContent_daysCalenderButton_LinearLayout).Visibility = ViewStates.Visible;
                     }
@@ -250,7 +251,7 @@ namespace MyPath.Activities
                     limain.FindViewById<LinearLayout>(Resource.Id.fragdbgContent_daysCalenderButton_LinearLayout).Visibility = ViewStates.Gone;
                 }
                 else {
-                    if (DateTime.Now.ToString("yyyy/MM/dd") == pTask.task_expect_to_do) {
+                    if (DateTime.Now.ToString("yyyy/MM/dd", CultureInfo.InvariantCulture) == pTask.task_expect_to_do) {
                         limain.FindViewById<LinearLayout>(Resource.Id.fragdbgContent_toTodayCalendar_LinearLayout).Visibility = ViewStates.Gone;
                         limain.FindViewById<TextView>(Resource.Id.dbgFrag_Date_TextView).Text = "You have to do it today";
                         limain.FindViewById<LinearLayout>(Resource.Id.fragdbgContent_daysCalenderButton_LinearLayout).Visibility = ViewStates.Visible;
@@ -361,18 +362,18 @@ namespace MyPath.Activities
         /// </summary>
         private void SetForToday(object sender, EventArgs e) {
             if (mode == '1') {
-                dTask.createDate = DateTime.Now.ToString("yyyy/MM/dd");
+                dTask.createDate = DateTime.Now.ToString("yyyy/MM/dd", CultureInfo.InvariantCulture);
                 limain.FindViewById<TextView>(Resource.Id.dbgFrag_Date_TextView).Text = "It's set for today";
                 SaveNewDailyData();
                 Toast.MakeText(global::Android.App.Application.Context, "Task set for today", ToastLength.Long).Show();
             }
             else if (mode == '2') {
                 limain.FindViewById<TextView>(Resource.Id.dbgFrag_Date_TextView).Text = "It's set for today";
-                pTask.task_expect_to_do = DateTime.Now.ToString("yyyy/MM/dd");
+                pTask.task_expect_to_do = DateTime.Now.ToString("yyyy/MM/dd", CultureInfo.InvariantCulture);
                 SaveNewPathData();
             }
             else if (mode == '3') {
-                expectDate = DateTime.Now.ToString("yyyy/MM/dd");
+                expectDate = DateTime.Now.ToString("yyyy/MM/dd", CultureInfo.InvariantCulture);
                 limain.FindViewById<TextView>(Resource.Id.dbgFrag_Date_TextView).Text = "You have to do it today";
             }
         }

@@ -18,6 +18,7 @@ namespace Android.App
         public Intent Intent { get; set; }
         public bool IsFinishing { get; private set; }
         public bool IsResumed { get; private set; }
+        public bool IsDestroyed { get; internal set; }
         public View ContentView => content;
 
         protected virtual void OnCreate(Bundle savedInstanceState) { }

@@ -216,6 +216,7 @@ namespace Android.App
                 if (!Activities.Contains(activity)) return;
                 if (activity.IsResumed) activity.Ui.Within(activity.PerformPause);
                 Activities.Remove(activity);
+                activity.IsDestroyed = true;
                 Activity top = Activities.LastOrDefault();
                 if (top != null && !top.IsResumed && !top.IsFinishing) top.Ui.Within(top.PerformResume);
             });

@@ -16,8 +16,7 @@ namespace MyPath.Tests
 
         static Android.Views.View V(string id) => global::Phone.Phone.View(id);
         static string Text(string id) => ((TextView)V(id)).Text;
-        // The app spells December as the other screens do.
-        static string Month(int m) => m == 12 ? "Desember" : CultureInfo.GetCultureInfo("en-US").DateTimeFormat.GetMonthName(m);
+        static string Month(int m) => CultureInfo.GetCultureInfo("en-US").DateTimeFormat.GetMonthName(m);
 
         string Open(bool seed = true)
         {
@@ -127,6 +126,36 @@ namespace MyPath.Tests
                 }
                 Phone.Do("tap ivForward");
             }
+        }
+
+        [Theory]
+        [InlineData("de-DE")] // writes dates with dots
+        [InlineData("th-TH")] // counts the years of the Buddhist calendar
+        public void DatesKeepTheirSlashesAndYearsInAnotherCulture(string culture)
+        {
+            CultureInfo old = CultureInfo.DefaultThreadCurrentCulture;
+            CultureInfo.DefaultThreadCurrentCulture = new CultureInfo(culture);
+            try
+            {
+                var month = (Month(Now.Month), Now.Year.ToString());
+                Save("1.fentefen", new PathValuesClass { pathid = "1", path_name = "Run" });
+                Open(false);
+                Assert.Equal(month, (Text("LblMonth"), Text("LblYear")));
+
+                Phone.Do("back");
+                Phone.Do("tap activeAdDailyTaskContainer");
+                Phone.Do("type txtAddDailyTitle Stretch");
+                Phone.Do("tap btnAddDailySave");
+                string file = "Day_" + Now.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture) + ".fentefen";
+                Assert.Equal(Now.ToString("yyyy/MM/dd", CultureInfo.InvariantCulture), Load<DailyTasksValueClass>(file).dailyTasks[0].createDate);
+
+                Phone.Do("back");
+                Phone.Do("tap LinearLayoutItem");
+                Phone.Do("tap path_AddTask_RelativeLayout");
+                Phone.Do("tap fragdbgContent_expecteddate_LinearLayout");
+                Assert.Equal(month, (Text("LblMonth"), Text("LblYear")));
+            }
+            finally { CultureInfo.DefaultThreadCurrentCulture = old; }
         }
 
         [Fact]

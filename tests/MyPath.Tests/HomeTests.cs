@@ -48,8 +48,16 @@ namespace MyPath.Tests
             Assert.Contains("txt2 TextView \"You can receive your daily tasks", tutorial);
             Assert.Contains("img ImageView img=drop_down_image_", tutorial);
             Assert.True(Load<PersonalInfoClass>("personalinfo.fentefen").notifyTutorial);
+            var img = (Android.Widget.ImageView)global::Phone.Phone.View("img");
             Phone.Do("back");
             Assert.IsType<Activities.Home_Activity>(Device.Top);
+
+            // The closed tutorial's animation ends with its cycle: its frame then stays for good.
+            var still = System.Diagnostics.Stopwatch.StartNew();
+            var run = System.Diagnostics.Stopwatch.StartNew();
+            for (string frame = img.Image; still.Elapsed.TotalSeconds < 4 && run.Elapsed.TotalSeconds < 20; System.Threading.Thread.Sleep(20))
+                if (img.Image != frame) { frame = img.Image; still.Restart(); }
+            Assert.True(still.Elapsed.TotalSeconds >= 4);
         }
 
         [Fact]

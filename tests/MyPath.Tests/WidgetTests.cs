@@ -66,6 +66,14 @@ namespace MyPath.Tests
             Assert.False(Load<DailyTasksValueClass>(DayFile).dailyTasks[0].status);
             Assert.Contains("stateImage#1 ImageView img=checkbox_blank_circle_outline", Phone.Do("widgets"));
 
+            // A row whose task the app deleted meanwhile changes nothing and leaves the list.
+            Save(DayFile, new DailyTasksValueClass { filename = DayFile });
+            Phone.Do("wtap 1 text_daily_name#1");
+            Save("1.fentefen", new PathValuesClass { pathid = "1", path_name = "Learn Go" });
+            Phone.Do("wtap 1 text_daily_name#1");
+            Assert.Empty(Load<PathValuesClass>("1.fentefen").tasks);
+            Assert.DoesNotContain("text_daily_name", Phone.Do("widgets"));
+
             Assert.StartsWith("[Daily_Activity]", Phone.Do("wtap 1 LblTitle"));
         }
 
@@ -80,6 +88,16 @@ namespace MyPath.Tests
             Phone.Do("wtap 2 text_daily_name#2");
             Assert.True(Load<PathValuesClass>("1.fentefen").complete);
             Assert.DoesNotContain("Learn Go", Phone.Do("widgets").Split("widget 2")[0]);
+        }
+
+        [Fact]
+        public void BothListsReadAGoalThatIsTheOnlyFile()
+        {
+            Save("1.fentefen", new PathValuesClass { pathid = "1", path_name = "Learn Go", tasks = { new TaskValueClass { task_id = 1, task_name = "Read spec", task_expect_to_do = Today, path_id = "1" } } });
+            Phone.Do("add-widget Path_Widget");
+            string shown = Phone.Do("add-widget Daily_Widget");
+            Assert.Contains("venue_name TextView \"Learn Go\"", shown);
+            Assert.Contains("text_daily_name TextView \"Read spec\"", shown);
         }
 
         [Fact]

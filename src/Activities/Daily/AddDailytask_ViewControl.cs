@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using Android.Views;
 using Android.Widget;
@@ -52,7 +53,7 @@ namespace MyPath.Activities.Daily
                 return;
             }
 
-            string filename = "Day_" + DateTime.Now.ToString("yyyy-MM-dd") + ".fentefen";
+            string filename = "Day_" + DateTime.Now.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture) + ".fentefen";
             DailyTasksValueClass day = new DailyTasksValueClass { filename = filename };
             if (File.Exists(Path.Combine(FileSystem.AppDataDirectory, filename)))
                 day = JsonConvert.DeserializeObject<DailyTasksValueClass>(File.ReadAllText(Path.Combine(FileSystem.AppDataDirectory, filename)));
@@ -63,7 +64,7 @@ namespace MyPath.Activities.Daily
                 taskId = day.dailyTasks.Count > 0 ? day.dailyTasks[day.dailyTasks.Count - 1].taskId + 1 : 1,
                 title = title,
                 status = false,
-                createDate = DateTime.Now.ToString("yyyy/MM/dd"),
+                createDate = DateTime.Now.ToString("yyyy/MM/dd", CultureInfo.InvariantCulture),
             });
             File.WriteAllText(Path.Combine(FileSystem.AppDataDirectory, filename), new JavaScriptSerializer().Serialize(day));
 

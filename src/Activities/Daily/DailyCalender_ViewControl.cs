@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Threading;
 using System.Threading.Tasks;
 using Android.Content;
@@ -52,7 +53,7 @@ namespace MyPath.Activities.Daily
 
             // Formatting as "yyyy/MM/dd" and splitting on '/' gives year, month and day as
             // numbers; today becomes the first month shown.
-            string[] date = DateTime.Now.ToString("yyyy/MM/dd").Split('/');
+            string[] date = DateTime.Now.ToString("yyyy/MM/dd", CultureInfo.InvariantCulture).Split('/');
             day = int.Parse(date[2]);
             month = int.Parse(date[1]);
             year = int.Parse(date[0]);
@@ -69,11 +70,9 @@ namespace MyPath.Activities.Daily
             LblMonth.Text = MonthName();
             LblYear.Text = year.ToString();
 
-            liList.RemoveAllViews();
-
-            // The empty task is awaited so the grid is rebuilt after a yield, following the
-            // clearing of liList; the code after the await reads the month and year as they stand
-            // once it resumes.
+            // The empty task is awaited so the grid is rebuilt after a yield; the code after the
+            // await clears liList and reads the month and year as they stand once it resumes, so
+            // of two quick taps the later rebuild replaces the earlier one's rows.
             Task task = new Task(() =>
             {
                 Thread.Sleep(0);
@@ -83,6 +82,7 @@ namespace MyPath.Activities.Daily
             await task;
 
             int dayItem = 1;
+            liList.RemoveAllViews();
             myList.Clear();
 
             // Each outer pass inflates one week row; the inner loop fills its weekday columns
@@ -268,7 +268,7 @@ namespace MyPath.Activities.Daily
                     return "November";
 
                 case 12:
-                    return "Desember";
+                    return "December";
             }
             return "";
         }

@@ -27,9 +27,8 @@ namespace MyPath.Activities.Tutorial
 
         /// <summary>
         /// Plays frames 1 to 30 at about 40 ms each, holds for 3 s, plays them back to 1, waits 2.5
-        /// s and starts again. The sleeps run on pool threads, so the awaits resume on the UI
-        /// thread and the image is only touched there. The loop has no stop condition, so it keeps
-        /// running for as long as the process lives, even after the activity is finished.
+        /// s and starts again while its activity lives. The sleeps run on pool threads, so the
+        /// awaits resume on the UI thread and the image is only touched there.
         /// </summary>
         async void StartAnimation(ImageView img)
         {
@@ -46,8 +45,9 @@ namespace MyPath.Activities.Tutorial
             }
             await Task.Run(() => Thread.Sleep(2500));
             // Restarts with a fresh call instead of looping within this call, so each cycle begins
-            // at frame 1.
-            StartAnimation(img);
+            // at frame 1; a destroyed activity's loop ends here.
+            if (!((Activity)li.Context).IsDestroyed)
+                StartAnimation(img);
         }
 
         /// <summary>

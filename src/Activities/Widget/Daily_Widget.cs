@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using Android.App;
@@ -63,22 +64,26 @@ namespace MyPath.Activities.Widget
                         pathValuesClass = JsonConvert.DeserializeObject<PathValuesClass>(streamReader.ReadToEnd());
                         streamReader.Close();
                     }
-                    pathValuesClass.tasks.Find(item => item.task_id == int.Parse(data[1])).task_status = !pathValuesClass.tasks.Find(item => item.task_id == int.Parse(data[1])).task_status;
-                    pathValuesClass.tasks.Find(item => item.task_id == int.Parse(data[1])).task_modifydate = DateTime.Now.ToString("yyyy/MM/dd HH:mm");
-                    pathValuesClass.last_change = DateTime.Now.ToString("yyyy/MM/dd");
-                    if (pathValuesClass.tasks.FindAll(item => item.task_status).Count() == pathValuesClass.tasks.Count())
+                    // A row can outlive its task, deleted in the app after the list was built.
+                    if (pathValuesClass.tasks.Exists(item => item.task_id == int.Parse(data[1])))
                     {
-                        pathValuesClass.finishdate = DateTime.Now.ToString("yyyy/MM/dd  HH:mm");
-                        pathValuesClass.complete = true;
+                        pathValuesClass.tasks.Find(item => item.task_id == int.Parse(data[1])).task_status = !pathValuesClass.tasks.Find(item => item.task_id == int.Parse(data[1])).task_status;
+                        pathValuesClass.tasks.Find(item => item.task_id == int.Parse(data[1])).task_modifydate = DateTime.Now.ToString("yyyy/MM/dd HH:mm");
+                        pathValuesClass.last_change = DateTime.Now.ToString("yyyy/MM/dd");
+                        if (pathValuesClass.tasks.FindAll(item => item.task_status).Count() == pathValuesClass.tasks.Count())
+                        {
+                            pathValuesClass.finishdate = DateTime.Now.ToString("yyyy/MM/dd  HH:mm");
+                            pathValuesClass.complete = true;
+                        }
+                        else
+                        {
+                            pathValuesClass.finishdate = "-";
+                            pathValuesClass.complete = false;
+                        }
+                        string pathFile = System.IO.Path.Combine(FileSystem.AppDataDirectory, $"{pathValuesClass.pathid}.fentefen");
+                        if (IsInAppDataDirectory(pathFile))
+                            File.WriteAllText(pathFile, new JavaScriptSerializer().Serialize(pathValuesClass));
                     }
-                    else
-                    {
-                        pathValuesClass.finishdate = "-";
-                        pathValuesClass.complete = false;
-                    }
-                    string pathFile = System.IO.Path.Combine(FileSystem.AppDataDirectory, $"{pathValuesClass.pathid}.fentefen");
-                    if (IsInAppDataDirectory(pathFile))
-                        File.WriteAllText(pathFile, new JavaScriptSerializer().Serialize(pathValuesClass));
                     try
                     {
                         AppWidgetManager manager = AppWidgetManager.GetInstance(Android.App.Application.Context);
@@ -90,17 +95,20 @@ namespace MyPath.Activities.Widget
                 }
                 else if (data[0] == "D")
                 {
-                    if (File.Exists(System.IO.Path.Combine(FileSystem.AppDataDirectory, $"Day_{DateTime.Now.ToString("yyyy-MM-dd")}.fentefen")))
+                    if (File.Exists(System.IO.Path.Combine(FileSystem.AppDataDirectory, $"Day_{DateTime.Now.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture)}.fentefen")))
                     {
                         DailyTasksValueClass dailyTasks = new DailyTasksValueClass();
-                        using (StreamReader streamReader = new StreamReader(System.IO.Path.Combine(FileSystem.AppDataDirectory, $"Day_{DateTime.Now.ToString("yyyy-MM-dd")}.fentefen")))
+                        using (StreamReader streamReader = new StreamReader(System.IO.Path.Combine(FileSystem.AppDataDirectory, $"Day_{DateTime.Now.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture)}.fentefen")))
                         {
                             dailyTasks = JsonConvert.DeserializeObject<DailyTasksValueClass>(streamReader.ReadToEnd());
                             streamReader.Close();
                         }
-                        dailyTasks.dailyTasks.Find(item => item.taskId == int.Parse(data[1])).status = !dailyTasks.dailyTasks.Find(item => item.taskId == int.Parse(data[1])).status;
-                        dailyTasks.dailyTasks.Find(item => item.taskId == int.Parse(data[1])).modifyDate = DateTime.Now.ToString("yyyy/MM/dd HH:mm");
-                        File.WriteAllText(System.IO.Path.Combine(FileSystem.AppDataDirectory, $"Day_{DateTime.Now.ToString("yyyy-MM-dd")}.fentefen"), new JavaScriptSerializer().Serialize(dailyTasks));
+                        if (dailyTasks.dailyTasks.Exists(item => item.taskId == int.Parse(data[1])))
+                        {
+                            dailyTasks.dailyTasks.Find(item => item.taskId == int.Parse(data[1])).status = !dailyTasks.dailyTasks.Find(item => item.taskId == int.Parse(data[1])).status;
+                            dailyTasks.dailyTasks.Find(item => item.taskId == int.Parse(data[1])).modifyDate = DateTime.Now.ToString("yyyy/MM/dd HH:mm");
+                            File.WriteAllText(System.IO.Path.Combine(FileSystem.AppDataDirectory, $"Day_{DateTime.Now.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture)}.fentefen"), new JavaScriptSerializer().Serialize(dailyTasks));
+                        }
 
                     }
                 }
@@ -154,7 +162,7 @@ namespace MyPath.Activities.Widget
 
         public int Count => daily.Count;
 
-        public bool HasStableIds => true;
+        public bool HasStableIds => false;
 
         public RemoteViews LoadingView => null;
 
@@ -192,10 +200,10 @@ namespace MyPath.Activities.Widget
             List<TaskValueClass> tasks = new List<TaskValueClass>();
             List<DailyTask> dailyTasks = new List<DailyTask>();
 
-            if (File.Exists(System.IO.Path.Combine(FileSystem.AppDataDirectory, $"Day_" + DateTime.Now.ToString("yyyy-MM-dd") + ".fentefen")))
+            if (File.Exists(System.IO.Path.Combine(FileSystem.AppDataDirectory, $"Day_" + DateTime.Now.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture) + ".fentefen")))
             {
                 DailyTasksValueClass dailyTask = new DailyTasksValueClass();
-                using (StreamReader streamReader = new StreamReader(System.IO.Path.Combine(FileSystem.AppDataDirectory, $"Day_{DateTime.Now.ToString("yyyy-MM-dd")}.fentefen")))
+                using (StreamReader streamReader = new StreamReader(System.IO.Path.Combine(FileSystem.AppDataDirectory, $"Day_{DateTime.Now.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture)}.fentefen")))
                 {
                     dailyTask = JsonConvert.DeserializeObject<DailyTasksValueClass>(streamReader.ReadToEnd());
                     streamReader.Close();
@@ -206,7 +214,7 @@ namespace MyPath.Activities.Widget
 
             DirectoryInfo info = new DirectoryInfo(System.IO.Path.Combine(new string[] { FileSystem.AppDataDirectory }));
             FileInfo[] Files = info.GetFiles();
-            if (Files.Count() > 1)
+            if (Files.Count() > 0)
             {
                 List<PathValuesClass> paths = new List<PathValuesClass>();
                 foreach (FileInfo fileInfo in Files.ToList())
@@ -221,7 +229,7 @@ namespace MyPath.Activities.Widget
                 if (paths.Count() > 0)
                 {
                     foreach (PathValuesClass path in paths)
-                        tasks.AddRange(path.tasks.FindAll(item => item.task_expect_to_do == DateTime.Now.ToString("yyyy/MM/dd")));
+                        tasks.AddRange(path.tasks.FindAll(item => item.task_expect_to_do == DateTime.Now.ToString("yyyy/MM/dd", CultureInfo.InvariantCulture)));
                 }
 
             }

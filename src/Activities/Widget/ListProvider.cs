@@ -36,15 +36,14 @@ namespace MyPath.Activities.Widget
 
         public int Count {  get { return pathValues.Count; } }
 
-        public bool HasStableIds {  get { return true; }}
+        public bool HasStableIds {  get { return false; }}
 
         public RemoteViews LoadingView {  get { return null; } }
 
         public int ViewTypeCount {  get {  return 1; } }
 
         /// <summary>
-        /// Ids are row positions; HasStableIds claims stability even though a reload can shift
-        /// goals to other positions.
+        /// Ids are row positions, which a reload can shift to other goals, so they are not stable.
         /// </summary>
         public long GetItemId(int position) { return position; }
 
@@ -86,8 +85,8 @@ namespace MyPath.Activities.Widget
 
             List<PathValuesClass> pathvalues = new List<PathValuesClass>();
 
-            // With one file or none, nothing is read and the widget shows an empty list.
-            if (files.Count() > 1)
+            // With no file, nothing is read and the widget shows an empty list.
+            if (files.Count() > 0)
             {
                 foreach (FileInfo item in files)
                 {
