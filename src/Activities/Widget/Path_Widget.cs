@@ -45,11 +45,11 @@ namespace MyPath.Activities.Widget
             }
 
         }
-        public override async void OnReceive(Context context, Intent intent)
+        public override void OnReceive(Context context, Intent intent)
         {
             if ("FENTEFEN".Equals(intent.Action))
             {
-                await Task.Run(() => System.Threading.Thread.Sleep(1));
+                Task.Run(() => System.Threading.Thread.Sleep(1)).Wait();
                 AppWidgetManager manager = AppWidgetManager.GetInstance(context);
                 manager.NotifyAppWidgetViewDataChanged(intent.GetIntExtra(AppWidgetManager.ExtraAppwidgetId, 0), Resource.Id.listView2);
 
