@@ -61,17 +61,17 @@ namespace MyPath.Activities.Widget
             view.SetTextViewText(Resource.Id.venue_name, pathValues[position].path_name);
             view.SetTextViewText(Resource.Id.relative_time, $"Last update : " + pathValues[position].last_change);
 
-            int complished = 0, conu = 0, conp = 0;
+            int countTasks = 0, countTasksSuccessful = 0, middleScore = 0;
             // A goal with no tasks shows 0% instead of dividing by zero.
             if (pathValues[position].tasks.Count() > 0)
             {
-                complished = pathValues[position].tasks.Count();
-                conu = pathValues[position].tasks.FindAll(item => item.task_status).Count();
+                countTasks = pathValues[position].tasks.Count();
+                countTasksSuccessful = pathValues[position].tasks.FindAll(item => item.task_status).Count();
                 // Integer percentage rounded down, e.g. 2 of 3 tasks done gives 200 / 3 = 66.
-                conp = conu * 100 / complished;
+                middleScore = countTasksSuccessful * 100 / countTasks;
             }
-            view.SetProgressBar(Resource.Id.percentBar, 100, conp, false);
-            view.SetTextViewText(Resource.Id.textpercent, $"{conp}%");
+            view.SetProgressBar(Resource.Id.percentBar, 100, middleScore, false);
+            view.SetTextViewText(Resource.Id.textpercent, $"{middleScore}%");
             return view;
         }
 
