@@ -73,9 +73,7 @@ namespace MyPath.Activities
                 FindViewById<ImageView>(Resource.Id.img21),
             };
 
-            // The bound of 21 must match the length of ImgList; a shorter array would throw on
-            // indexing.
-            for (int i = 0; i < 21; i++)
+            for (int i = 0; i < ImgList.Length; i++)
             {
                 // TransitionName doubles as the avatar key: Image_Click reads it back and its
                 // switch matches these exact strings, so the "a" + (i + 1) form must stay in step
@@ -187,21 +185,21 @@ namespace MyPath.Activities
         /// "anne-marie" becomes "Anne-marie". An empty string returns empty; the checks in
         /// Signup_Click already ensure at least 3 characters.
         /// </summary>
-        string NameFormat(string rgb)
+        string NameFormat(string text)
         {
-            string mes = "";
-            for (int i = 0; i < rgb.Length; i++)
+            string formatted = "";
+            for (int i = 0; i < text.Length; i++)
             {
                 if (i == 0)
                 {
-                    mes += rgb[i].ToString().ToUpper();
+                    formatted += text[i].ToString().ToUpper();
                 }
                 else
                 {
-                    mes += rgb[i].ToString().ToLower();
+                    formatted += text[i].ToString().ToLower();
                 }
             }
-            return mes;
+            return formatted;
         }
 
 
