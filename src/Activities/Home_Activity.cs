@@ -79,22 +79,22 @@ namespace MyPath.Activities
         {
             try
             {
-                AppWidgetManager rotine_Widget_Manager = AppWidgetManager.GetInstance(this);
-                int[] ids = rotine_Widget_Manager.GetAppWidgetIds(new ComponentName(this, Java.Lang.Class.FromType(typeof(Path_Widget))));
+                AppWidgetManager appWidgetManager = AppWidgetManager.GetInstance(this);
+                int[] ids = appWidgetManager.GetAppWidgetIds(new ComponentName(this, Java.Lang.Class.FromType(typeof(Path_Widget))));
                 foreach (int item in ids)
                 {
-                    rotine_Widget_Manager.NotifyAppWidgetViewDataChanged(item, Resource.Id.listView2);
+                    appWidgetManager.NotifyAppWidgetViewDataChanged(item, Resource.Id.listView2);
                 }
             }
             catch { }
 
             try
             {
-                AppWidgetManager rotine_Widget_Manager = AppWidgetManager.GetInstance(this);
-                int[] ids = rotine_Widget_Manager.GetAppWidgetIds(new ComponentName(this, Java.Lang.Class.FromType(typeof(Daily_Widget))));
+                AppWidgetManager appWidgetManager = AppWidgetManager.GetInstance(this);
+                int[] ids = appWidgetManager.GetAppWidgetIds(new ComponentName(this, Java.Lang.Class.FromType(typeof(Daily_Widget))));
                 foreach (int item in ids)
                 {
-                    rotine_Widget_Manager.NotifyAppWidgetViewDataChanged(item, Resource.Id.listView1);
+                    appWidgetManager.NotifyAppWidgetViewDataChanged(item, Resource.Id.listView1);
                 }
             }
             catch { }
