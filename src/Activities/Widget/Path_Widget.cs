@@ -36,7 +36,6 @@ namespace MyPath.Activities.Widget
                 var svcIntent = new Intent(context, typeof(WidgetService));
                 svcIntent.SetPackage(context.PackageName);
                 svcIntent.PutExtra(AppWidgetManager.ExtraAppwidgetId, widgetId);
-                svcIntent.PutExtra(AppWidgetManager.ExtraAppwidgetId, widgetId);
                 svcIntent.SetData(Android.Net.Uri.Parse(svcIntent.ToUri(IntentUriType.AndroidAppScheme)));
                 widgetView.SetRemoteAdapter(Resource.Id.listView2, svcIntent);
                 widgetView.SetPendingIntentTemplate(Resource.Id.listView2, clickPendingIntentTemplate);
