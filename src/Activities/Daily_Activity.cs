@@ -79,8 +79,7 @@ namespace MyPath.Activities
             FindViewById<SwipeRefreshLayout>(Resource.Id.swifereshDaily).Refresh += Daily_Activity_Refresh;
             task_ControlView = new Task_ControlView(FindViewById<LinearLayout>(Resource.Id.WallListContainer), this, RefreshList);
 
-            Action refresh = RefreshList;
-            dailyControl = new AddDailytask_ViewControl(FindViewById<LinearLayout>(Resource.Id.dailyViewControl), refresh);
+            dailyControl = new AddDailytask_ViewControl(FindViewById<LinearLayout>(Resource.Id.dailyViewControl), RefreshList);
             loadDailyList = new DailyCalender_List_ViewControl(FindViewById<RelativeLayout>(Resource.Id.dailyloadlist), this, 0, GoToEdit);
             FindViewById<RelativeLayout>(Resource.Id.activeAdDailyTaskContainer).Click += delegate{ dailyControl.ShowAddTask(); };
             // Clearing timer ends the TheTimer loop after its current sleep, so the closed

@@ -37,7 +37,7 @@ namespace MyPath.Activities
         public Task_ControlView(LinearLayout task_controls_linearlayout, Context context, Action refreshAction) {
             limain = task_controls_linearlayout;
             _context = context;
-            calender_ControlView = new Calender_ControlView(limain, context, new Action<string>(RecieveDate));
+            calender_ControlView = new Calender_ControlView(limain, context, RecieveDate);
             refresh = refreshAction;
             limain.FindViewById<RelativeLayout>(Resource.Id.controls_Back_RelativeLayout).Click += (o,s) => {
                 ControlView_Back();

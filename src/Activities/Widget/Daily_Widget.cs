@@ -29,7 +29,7 @@ namespace MyPath.Activities.Widget
             foreach (var widgetId in appWidgetIds)
             {
                 var widgetView = new RemoteViews(Android.App.Application.Context.PackageName, Resource.Layout.daily_widget);
-                Intent add_intent = new Intent(context, (typeof(AddDailtTask_Activity)));
+                Intent add_intent = new Intent(context, typeof(AddDailtTask_Activity));
                 PendingIntent add_pintent = PendingIntent.GetActivity(context, 0, add_intent, 0);
                 widgetView.SetOnClickPendingIntent(Resource.Id.addbutton, add_pintent);
 
@@ -200,7 +200,7 @@ namespace MyPath.Activities.Widget
             List<TaskValueClass> tasks = new List<TaskValueClass>();
             List<DailyTask> dailyTasks = new List<DailyTask>();
 
-            if (File.Exists(System.IO.Path.Combine(FileSystem.AppDataDirectory, $"Day_" + DateTime.Now.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture) + ".fentefen")))
+            if (File.Exists(System.IO.Path.Combine(FileSystem.AppDataDirectory, "Day_" + DateTime.Now.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture) + ".fentefen")))
             {
                 DailyTasksValueClass dailyTask = new DailyTasksValueClass();
                 using (StreamReader streamReader = new StreamReader(System.IO.Path.Combine(FileSystem.AppDataDirectory, $"Day_{DateTime.Now.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture)}.fentefen")))
@@ -212,15 +212,15 @@ namespace MyPath.Activities.Widget
             }
 
 
-            DirectoryInfo info = new DirectoryInfo(System.IO.Path.Combine(new string[] { FileSystem.AppDataDirectory }));
+            DirectoryInfo info = new DirectoryInfo(System.IO.Path.Combine(FileSystem.AppDataDirectory));
             FileInfo[] Files = info.GetFiles();
             if (Files.Count() > 0)
             {
                 List<PathValuesClass> paths = new List<PathValuesClass>();
-                foreach (FileInfo fileInfo in Files.ToList())
+                foreach (FileInfo fileInfo in Files)
 
                     if (fileInfo.Name != "personalinfo.fentefen" && !fileInfo.Name.Contains("note") && !fileInfo.Name.Contains("Day_"))
-                        using (StreamReader streamReader = new StreamReader($"{fileInfo.FullName}"))
+                        using (StreamReader streamReader = new StreamReader(fileInfo.FullName))
                         {
                             paths.Add(JsonConvert.DeserializeObject<PathValuesClass>(streamReader.ReadToEnd()));
                             streamReader.Close();
