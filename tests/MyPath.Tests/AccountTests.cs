@@ -4,7 +4,7 @@ using Xunit;
 
 namespace MyPath.Tests
 {
-    /// <summary>Account, About and Search (issue 9).</summary>
+    /// <summary>Account, About and Search.</summary>
     public class AccountTests : AppTest
     {
         void StartHome()
