@@ -83,7 +83,7 @@ namespace MyPath.Activities.Widget
             FileInfo[] files = directory.GetFiles();
             pathValues.Clear();
 
-            List<PathValuesClass> pathvalues = new List<PathValuesClass>();
+            List<PathValuesClass> paths = new List<PathValuesClass>();
 
             // With no file, nothing is read and the widget shows an empty list.
             if (files.Count() > 0)
@@ -101,13 +101,13 @@ namespace MyPath.Activities.Widget
                     {
                         string data = read.ReadToEnd();
 
-                        pathvalues.Add(JsonConvert.DeserializeObject<PathValuesClass>(data));
+                        paths.Add(JsonConvert.DeserializeObject<PathValuesClass>(data));
                         read.Close();
                     }
                 }
             }
 
-            foreach (PathValuesClass item in pathvalues)
+            foreach (PathValuesClass item in paths)
             {
                 if (!item.complete)
                     pathValues.Add(item);
