@@ -155,7 +155,7 @@ namespace MyPath.Activities
             }
             return "";
         }
-        Daily.AddDailytask_ViewControl dailyControl;
+        AddDailytask_ViewControl dailyControl;
         DailyCalender_List_ViewControl loadDailyList;
         Task_ControlView task_ControlView;
         void GoToEdit(string data)
